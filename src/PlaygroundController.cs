@@ -61,6 +61,7 @@ public class PlaygroundController : BaseController{
 
 		if(!MyConstants.anim && !PAUSE){
 			PAUSE = true;
+			PlayerController.Instance.MyUpdate ();
 			DOTween.PauseAll ();
 			GameManager.Instance.Pause (true);
 			AudioController.PlaySound (sound_Menu, new Vector3 ());
@@ -83,6 +84,7 @@ public class PlaygroundController : BaseController{
 
 		if(!MyConstants.anim){
 			PAUSE = true;
+			PlayerController.Instance.MyUpdate ();
 			DOTween.PauseAll ();
 			AudioController.PlaySound (sound_Menu, new Vector3 ());
 			WorldMove.Instance.SetVelosity (0);
@@ -124,6 +126,7 @@ public class PlaygroundController : BaseController{
 	public void ShowMyAchieve(bool gameOver){
 		if(!MyConstants.anim && !PAUSE){
 			PAUSE = true;
+			PlayerController.Instance.MyUpdate ();
 			DOTween.PauseAll ();
 			AudioController.PlaySound (sound_Menu, new Vector3 ());
 			achievement.Show (MyConstants.timeShow);
