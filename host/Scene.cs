@@ -90,7 +90,10 @@ public static class Scene {
 			float y = i == 0 ? MyConstants.markLenght : i == 1 ? 0f : -MyConstants.markLenght;
 			GameObject segment = Make (types[i].ToString (), world.transform, 0f, y, tags[i]);
 			segment.SetActive (i < 2);
-			segment.AddComponent<BoxCollider2D> ().size = new Vector2 (MyConstants.roadWidht, 1f);
+			BoxCollider2D crossing = segment.AddComponent<BoxCollider2D> ();
+			crossing.size = new Vector2 (MyConstants.roadWidht, 1f);
+			// Each road starts open: only a bridge's collider is on.
+			crossing.enabled = types[i] == RoadController.RoadType.bridge;
 			RoadController road = segment.AddComponent<RoadController> ();
 			road.currentRoadType = types[i];
 			road.objList = new List<Transform> ();
