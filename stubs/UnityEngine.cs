@@ -373,16 +373,14 @@ namespace UnityEngine {
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
-		public bool loop, isPlaying;
+		public bool loop;
 
 		public static void PlayClipAtPoint (AudioClip clip, Vector3 position){ Debug.Log ("sound " + clip.name); }
 
-		public void Play (){
-			isPlaying = true;
-			Debug.Log ("music " + clip.name);
-		}
+		public void Play (){ Debug.Log ("music " + clip.name); }
 
-		public void Stop (){ isPlaying = false; }
+		/// <summary>Nothing sounds here, so there is nothing to stop.</summary>
+		public void Stop (){ }
 	}
 }
 
