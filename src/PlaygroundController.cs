@@ -171,6 +171,11 @@ public class PlaygroundController : BaseController{
 		achievement.Reset ();
 
 		MyConstants.anim = false;
+		// The life icons' tweens are killed first: completed, their callbacks would take a life
+		// from the new run.
+		foreach (var liv in Lifes) {
+			DOTween.Kill (liv.transform);
+		}
 		// All tweens are completed before the player's Init starts new fades; completing
 		// afterwards would jump those fades to their end.
 		PlayerController.Instance.CleanTween ();

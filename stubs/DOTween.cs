@@ -59,6 +59,7 @@ namespace DG.Tweening {
 		public static void PauseAll (){ tweens.ForEach (tween => tween.paused = true); }
 		public static void PlayAll (){ tweens.ForEach (tween => tween.paused = false); }
 		public static void KillAll (){ tweens.Clear (); }
+		public static int Kill (object target){ return tweens.RemoveAll (tween => tween.target == target); }
 
 		public static void CompleteAll (){
 			foreach (Tween tween in tweens.ToArray ())
