@@ -44,7 +44,8 @@ public class WorldMove : MonoBehaviour {
 	public void MyUpdate(){
 		distance += velocity * MyConstants.scoreMultiplier * Time.deltaTime;
 
-		for(int i = 0; i < fonesMove.Count; i++)
+		// Backwards, so removing a recycled segment skips no other one this frame.
+		for(int i = fonesMove.Count - 1; i >= 0; i--)
 			Move (fonesMove[i]);
 	}
 
@@ -56,7 +57,7 @@ public class WorldMove : MonoBehaviour {
 		obj.position = Vector3.Lerp(obj.position, MyVector, Time.deltaTime) ;
 		obj.GetComponent<RoadController> ().MyUdate ();
 		// A segment past markLenght jumps to -markLenght and is swapped for a random idle pool
-		// segment.
+		// segment, which takes that place.
 		if( obj.position.y >= MyConstants.markLenght){
 			MyVector = obj.position;
 			MyVector.y = - MyConstants.markLenght;
@@ -66,6 +67,7 @@ public class WorldMove : MonoBehaviour {
 			while(fonesMove.Contains(fones[rand])){
 				rand = Random.Range(0,fones.Count);
 			}
+			fones[rand].position = MyVector;
 			fones[rand].gameObject.SetActive (true);
 			fones[rand].GetComponent<RoadController> ().Show ();
 			fonesMove.Remove (obj);
