@@ -105,6 +105,7 @@ public class JobTests {
 		Assert.False (first.gameObject.activeSelf);
 		List<Transform> moving = World.fones.FindAll (fone => fone.gameObject.activeSelf);
 		Assert.Equal (2, moving.Count);
+		Assert.InRange (Mathf.Abs (moving[0].position.y - moving[1].position.y), 9.99f, 10.1f);
 		List<SmallBarrier> used = pool.FindAll (barrier => barrier.isActive ());
 		Assert.NotEmpty (used);
 		foreach(Transform fone in moving){
@@ -253,6 +254,13 @@ public class JobTests {
 		Program.Run (1.5f);
 		Assert.Contains ("lives 2", Program.Status ());
 		Assert.False (Game.PAUSE || Game.menuPause.show);
+		Program.Run (1.7f);
+		Program.Command ("touch roadMarking");
+		Program.Command ("click Pause");
+		Program.Run (0.4f);
+		Program.Command ("click Restart");
+		Program.Run (1f);
+		Assert.Contains ("lives 3", Program.Status ());
 	}
 
 	[Fact]
