@@ -235,7 +235,6 @@ public class PlaygroundController : BaseController{
 
 		foreach(Transform tf in ObjectsAll){
 		// MyConstants.vec is a shared static scratch vector.
-		MyConstants.vec = Vector3.zero;
 		MyConstants.vec = tf.position;
 		MyConstants.vec.z = calcZpositionCar (MyConstants.vec.y);
 		tf.position = MyConstants.vec;

@@ -217,13 +217,11 @@ public class RoadController : MonoBehaviour {
 		}
 		// line and lineCheking are read in pairs, so each needs an even count.
 		for (int i = 0; i < line.Count; i+=2) {
-			int n = i + 1;
-			Debug.DrawLine (line [i].position, line [n].position, Color.white);
+			Debug.DrawLine (line [i].position, line [i + 1].position, Color.white);
 		}
 
 		for (int i = 0; i < lineCheking.Count; i+=2) {
-			int n = i + 1;
-			Debug.DrawLine (lineCheking [i].position, lineCheking [n].position, Color.cyan);
+			Debug.DrawLine (lineCheking [i].position, lineCheking [i + 1].position, Color.cyan);
 		}
 
 	}
@@ -233,8 +231,7 @@ public class RoadController : MonoBehaviour {
 		int layer = (1 << LayerMask.NameToLayer("Cars"));
 
 		for (int i = 0; i < lineCheking.Count; i+=2) {
-			int n = i + 1;
-			if(Physics2D.Linecast (lineCheking [i].position, lineCheking [n].position,layer))
+			if(Physics2D.Linecast (lineCheking [i].position, lineCheking [i + 1].position,layer))
 				return true;
 		}
 		return false;
