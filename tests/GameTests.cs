@@ -5,10 +5,10 @@ using Xunit;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs of the game, each from the start as the host runs it: Scene.Build, frames of Engine.Step
+/// What the game does, each part from the start as the host runs it: Scene.Build, frames of Engine.Step
 /// and the host's typed commands.
 /// </summary>
-public class JobTests {
+public class GameTests {
 
 	static PlaygroundController Game { get { return PlaygroundController.Instance; } }
 	static WorldMove World { get { return WorldMove.Instance; } }
